@@ -68,7 +68,7 @@ namespace AlgoMotCreux {
         private List<String> chargeMotsCreux() {
             List<String> motsCreux = new List<string>();
             try {
-                byte[] aTexte = this.chargeFichier(".\\MotsCreux.TXT");
+                byte[] aTexte = this.chargeFichier("MotsCreux.TXT");
                 String sTemp = "";
                 foreach (byte charact in aTexte) {
                     // Both CR and LF end a line, so CRLF files work; the empty token between them
