@@ -34,6 +34,10 @@ namespace AlgoMotCreux {
                 this.ajouteMot(sTemp);
             } catch (FileNotFoundException e) {
                 Console.WriteLine("Fichier " + e.FileName + " introuvable.");
+                return null;
+            } catch (DirectoryNotFoundException) {
+                Console.WriteLine("Fichier " + Path.GetFullPath(sNomFichier) + " introuvable.");
+                return null;
             }
             // sans doublon
             return this.motsAIndexer.Distinct().ToArray();
@@ -148,6 +152,8 @@ namespace AlgoMotCreux {
             Stopwatch t = new Stopwatch();
             t.Start();
             String[] liste = posteInput.getContenuPourIndexation(inputFile);
+            if (liste == null)
+                return;
             // The output is written over the input file, so the original text is lost once this
             // returns.
             posteInput.exportMots(liste, inputFile);

@@ -42,7 +42,10 @@ namespace AlgoMotCreux.Tests {
             String absent = Path.Combine(dossier, "absent.txt");
             String sortie = Lance(absent);
             Assert.Contains("Fichier " + absent + " introuvable.", sortie);
-            Assert.Contains("0 mots en ", sortie);
+            Assert.DoesNotContain("mots en ", sortie);
+            Assert.False(File.Exists(absent));
+            absent = Path.Combine(dossier, "absent", "absent.txt");
+            Assert.Contains("Fichier " + absent + " introuvable.", Lance(absent));
 
             String ancienDossier = Directory.GetCurrentDirectory();
             String fichier = Path.Combine(dossier, "texte.txt");
