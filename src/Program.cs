@@ -92,29 +92,27 @@ namespace AlgoMotCreux {
             return motsCreux;
         }
         private byte charactereValide(byte charact) {
-            byte retour = charact;
             // chiffres
             if (charact > 0x2f && charact < 0x3a)
-                return retour;
+                return charact;
             // maj
             if (charact > 0x40 && charact < 0x5b)
-                return retour;
+                return charact;
             // min
             if (charact > 0x60 && charact < 0x7b)
-                return retour;
+                return charact;
             // separateur numerique
             if ((charact == 0x2E || charact == 0x2C) //. ou ,  
                 && this.charactereAvant > 0x2f && this.charactereAvant < 0x3a)
-                return retour;
+                return charact;
             // apostrophe
             if (charact == 0x92)
                 return 0x20;
             // caractere special
             if (charact > 0x7f)
-                return retour;
+                return charact;
             // le reste par defaut est un separateur
-            retour = 0x20;
-            return retour;
+            return 0x20;
         }
         public void exportMots(String[] mots, String fichierResultat) {
             FileStream tStream = new FileStream(fichierResultat, FileMode.Create);
